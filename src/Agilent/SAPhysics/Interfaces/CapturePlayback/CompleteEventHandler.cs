@@ -1,0 +1,4 @@
+namespace Agilent.SAPhysics.CapturePlayback
+{
+    public delegate void CompleteEventHandler(object sender, object outputs);
+}
