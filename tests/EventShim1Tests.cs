@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Agilent.SAPhysics.CapturePlayback;
 using Xunit;
 
@@ -89,6 +90,43 @@ namespace CapturePlayback.Tests
 
             m_Algorithm.Play(first, new double[] { 9, 10 }, 1, false);
             Assert.Equal(new double[] { 9, 10 }, m_Received[2].Data);
+        }
+
+        [Fact]
+        public void ShimsOnTwoThreadsHandOnEachResultOnce()
+        {
+            const int Plays = 1000000;
+            int[] calls = new int[2];
+            CompleteEventHandler chunked = EventShim1.Create(delegate { calls[0]++; }, 3);
+            CompleteEventHandler whole = EventShim1.Create(delegate { calls[1]++; }, 4);
+            Thread thread = new Thread(delegate()
+            {
+                for (int play = 0; play < Plays; play++)
+                {
+                    chunked(m_Algorithm, Chunk(0, 2));
+                    chunked(m_Algorithm, Chunk(1, 2));
+                }
+            });
+
+            thread.Start();
+            for (int play = 0; play < Plays; play++)
+            {
+                whole(m_Algorithm, Chunk(0, 1));
+            }
+            thread.Join();
+
+            Assert.Equal(new int[] { Plays, Plays }, calls);
+        }
+
+        // One of count chunks of two values each, as the instrument sends it.
+        private static CapturePlaybackOutputs Chunk(int index, int count)
+        {
+            CapturePlaybackOutputs outputs = new CapturePlaybackOutputs();
+            outputs.SetRemotedData(new double[] { 1, 2 });
+            outputs.SetAcquisitionPoints(count);
+            outputs.SetChunkCount(count);
+            outputs.SetChunkIndex(index);
+            return outputs;
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.IO.MemoryMappedFiles;
 
 namespace Agilent.Physics
@@ -11,10 +11,10 @@ namespace Agilent.Physics
         public const string SharedMemoryPoolName = "Agilent.Physics.SharedMemoryPool";
 
         // One output buffer per index, shared by all shims of the AppDomain.
-        protected static Dictionary<int, double[]> m_OutputBuffersDouble = new Dictionary<int, double[]>();
-        protected static Dictionary<int, float[]> m_OutputBuffersFloat = new Dictionary<int, float[]>();
+        protected static ConcurrentDictionary<int, double[]> m_OutputBuffersDouble = new ConcurrentDictionary<int, double[]>();
+        protected static ConcurrentDictionary<int, float[]> m_OutputBuffersFloat = new ConcurrentDictionary<int, float[]>();
 
-        protected static void AllocateOutputBufferDoubleIfNeeded(Dictionary<int, double[]> buffers, int length, int index)
+        protected static void AllocateOutputBufferDoubleIfNeeded(ConcurrentDictionary<int, double[]> buffers, int length, int index)
         {
             double[] buffer;
             if (!buffers.TryGetValue(index, out buffer) || buffer.Length != length)
@@ -23,7 +23,7 @@ namespace Agilent.Physics
             }
         }
 
-        protected static void AllocateOutputBufferFloatIfNeeded(Dictionary<int, float[]> buffers, int length, int index)
+        protected static void AllocateOutputBufferFloatIfNeeded(ConcurrentDictionary<int, float[]> buffers, int length, int index)
         {
             float[] buffer;
             if (!buffers.TryGetValue(index, out buffer) || buffer.Length != length)

@@ -8,7 +8,7 @@ namespace Agilent.SAPhysics.CapturePlayback
 {
     public class EventShim1 : PhysicsResultShim1
     {
-        private static bool m_ReadyToSend;
+        private bool m_ReadyToSend;
         private CompleteEventHandler m_CompleteEvent;
         private int m_OutputBufferIndex;
         private int m_DestinationIndex;  // Used to track position in output double array
