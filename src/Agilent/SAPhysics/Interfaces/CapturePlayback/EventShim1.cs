@@ -39,9 +39,9 @@ namespace Agilent.SAPhysics.CapturePlayback
         public void CompleteEventShim(object sender, object outputs)
         {
             IRemotedEventArgs args = outputs as IRemotedEventArgs;
-            bool outputsIsTransparent = RemotingServices.IsTransparentProxy(sender);
+            bool senderIsTransparent = RemotingServices.IsTransparentProxy(sender);
 
-            if (outputsIsTransparent && args.RemotedData != null)
+            if (senderIsTransparent && args.RemotedData != null)
             {
                 AllocateOutputBufferDoubleIfNeeded(m_OutputBuffersDouble, args.AcquisitionPoints * 2, m_OutputBufferIndex);
 
@@ -55,7 +55,7 @@ namespace Agilent.SAPhysics.CapturePlayback
                     m_ReadyToSend = true;
                 }
             }
-            else if (outputsIsTransparent && args.RemotedDataFloat != null)
+            else if (senderIsTransparent && args.RemotedDataFloat != null)
             {
                 AllocateOutputBufferFloatIfNeeded(m_OutputBuffersFloat, args.AcquisitionPoints * 2, m_OutputBufferIndex);
 
