@@ -16,8 +16,7 @@ namespace Agilent.SAPhysics.CapturePlayback
 
         public static CompleteEventHandler Create(CompleteEventHandler target)
         {
-            EventShim1 shim = new EventShim1(target);
-            return new CompleteEventHandler(shim.CompleteEventShim);
+            return new CompleteEventHandler(new EventShim1(target).CompleteEventShim);
         }
 
         public static CompleteEventHandler Create(CompleteEventHandler target, int index)
