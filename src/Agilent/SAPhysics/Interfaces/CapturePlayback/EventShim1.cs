@@ -1,8 +1,6 @@
 using System;
-using System.Linq;
 using Agilent.Physics;
 using System.Runtime.Remoting;
-using Agilent.SAPhysics;
 
 namespace Agilent.SAPhysics.CapturePlayback
 {
